@@ -333,7 +333,7 @@ public class AirUnitMove : Unit
         loopType = LoopType.Once_Destroy;
         for (int i = 0; i < trailersAttached.Length; i++)
         {
-            trailersAttached[i].GetComponent<AirUnitMove>().deg45PathWaypoint = deg45PathWaypoint;
+            trailersAttached[i].GetComponent<AirUnitMove>().deg45PathWaypoint = deg90PathWaypoint;
         }
     }
     
