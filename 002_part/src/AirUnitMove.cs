@@ -514,18 +514,17 @@ public class AirUnitMove : Unit
     /// <summary>
     /// This function move towards guide. Guide is a outer point which is not touching movePoint. 
     /// So guide will move towards next movePoint and object(this) will follow guide.
+    /// The guide stops at the last movePoint, and the loop ends once object(this) has reached it there.
     /// </summary>
     /// <returns></returns>
     IEnumerator FollowGuide()
     {
         while (bUpdate)
         {
-            if (FindNextMovePoint(guidePos))
+            FindNextMovePoint(guidePos);
+            if (next < 0 || next > path.movePoints.Count - 1)
             {
-                if (next < 0 || next > path.movePoints.Count - 1)
-                {
-                    next = next < 0 ? 0 : path.movePoints.Count - 1;
-                }
+                next = next < 0 ? 0 : path.movePoints.Count - 1;
 
                 if (guidePos == tm.position) 
                 {
