@@ -56,9 +56,9 @@ public class AirUnitMove : Unit
     private AirUnitMove parentTrain;
     public Path[] dynamicRouteList;
     public tk2dTextMesh[] textBoxLinks;
-    private string[] tempTextNames;
+    private string[] junctionNames;
     private Quaternion tempRot;
-    private Vector3 v3Current;
+    private Vector3 needleAngles;
 
 
     private void Start()
@@ -117,10 +117,10 @@ public class AirUnitMove : Unit
             // Carriages never show the needle. At speed 30, temp is 60, so the needle sits at -60
             // degrees around z.
             tempRot.z = temp;
-            v3Current = Vector3.Lerp(v3Current, new Vector3(0, 0, temp), Time.deltaTime / 10f);
-            v3Current.z = -temp;
-            // Slerp clamps t to 1, so the needle takes v3Current on the same frame.
-            kMHneedleRotation1.transform.eulerAngles = Vector3.Slerp(kMHneedleRotation1.transform.eulerAngles, v3Current, 5f);
+            needleAngles = Vector3.Lerp(needleAngles, new Vector3(0, 0, temp), Time.deltaTime / 10f);
+            needleAngles.z = -temp;
+            // Slerp clamps t to 1, so the needle takes needleAngles on the same frame.
+            kMHneedleRotation1.transform.eulerAngles = Vector3.Slerp(kMHneedleRotation1.transform.eulerAngles, needleAngles, 5f);
         }
 
         if (type2)
@@ -222,10 +222,10 @@ public class AirUnitMove : Unit
         }
     }
 
-    void activatePath(string other)
+    void activatePath(string routeIndex)
     {
-        // other must be a numeric index into dynamicRouteList, or int.Parse throws.
-        path = dynamicRouteList[int.Parse(other)];
+        // routeIndex must be a numeric index into dynamicRouteList, or int.Parse throws.
+        path = dynamicRouteList[int.Parse(routeIndex)];
         next = 0;
         loopType = LoopType.Once_Destroy;
         for (int i = 0; i < trailersAttached.Length; i++)
@@ -235,22 +235,22 @@ public class AirUnitMove : Unit
             trailersAttached[i].GetComponent<AirUnitMove>().StartCoroutine("updatePath", path);
         }
 
-        // tempTextNames is only set by a junction trigger. Calling this before one has been
+        // junctionNames is only set by a junction trigger. Calling this before one has been
         // entered throws.
-        for (int i = 0; i < tempTextNames.Length; i++)
+        for (int i = 0; i < junctionNames.Length; i++)
         {
             textBoxLinks[i].gameObject.SetActive(false);
         }
     }
 
-    void currentJunctionUpdate(GameObject other)
+    void currentJunctionUpdate(GameObject junction)
     {
-        currentJunction= other;
+        currentJunction= junction;
         // Keeps the updatePath loop alive until the carriage reaches currentJunction.
         updateJunctionOnce = true;
     }
 
-    IEnumerator updatePath(Path other)
+    IEnumerator updatePath(Path newPath)
     {
         print("DoSomething Loop11");
         while (updateJunctionOnce)
@@ -259,7 +259,7 @@ public class AirUnitMove : Unit
 
             // The carriage switches only within 20 units of the junction, then ends the loop.
             if(Vector3.Distance(this.gameObject.transform.position, currentJunction.transform.position)<20f){
-                path = other;
+                path = newPath;
                 next = 0;
                 loopType = LoopType.Once_Destroy;
                 updateJunctionOnce = false;
@@ -350,15 +350,15 @@ public class AirUnitMove : Unit
                     trailersAttached[i].GetComponent<AirUnitMove>().currentJunctionUpdate(other.gameObject);
                 }
 
-                tempTextNames = other.gameObject.GetComponent<customJunctionData>().junctionName;
+                junctionNames = other.gameObject.GetComponent<customJunctionData>().junctionName;
 
-                print(tempTextNames[0]);
-                print(tempTextNames[1]);
-                print(tempTextNames.Length);
+                print(junctionNames[0]);
+                print(junctionNames[1]);
+                print(junctionNames.Length);
 
-                for (int i = 0; i < tempTextNames.Length; i++)
+                for (int i = 0; i < junctionNames.Length; i++)
                 {
-                    textBoxLinks[i].text = tempTextNames[i];
+                    textBoxLinks[i].text = junctionNames[i];
                     textBoxLinks[i].gameObject.SetActive(true);
                 }
 
@@ -397,15 +397,15 @@ public class AirUnitMove : Unit
             }
             if (other.gameObject.tag == "junction")
             {
-                tempTextNames = other.gameObject.GetComponent<customJunctionData>().junctionName;
+                junctionNames = other.gameObject.GetComponent<customJunctionData>().junctionName;
 
-                print(tempTextNames[0]);
-                print(tempTextNames[1]);
-                print(tempTextNames.Length);
+                print(junctionNames[0]);
+                print(junctionNames[1]);
+                print(junctionNames.Length);
 
-                for (int i = 0; i < tempTextNames.Length; i++)
+                for (int i = 0; i < junctionNames.Length; i++)
                 {
-                    textBoxLinks[i].text = tempTextNames[i];
+                    textBoxLinks[i].text = junctionNames[i];
                     textBoxLinks[i].gameObject.SetActive(false);
                 }
 

@@ -18,7 +18,7 @@ using System.Collections.Generic;
 		
 	}
 
-	public virtual void  AddMsg ( string mss  ){
+	public virtual void  AddMsg ( string message  ){
 	
 		// Caps the log at 25 entries, dropping the oldest first so the newest message is always
 		// kept.
@@ -29,6 +29,6 @@ using System.Collections.Generic;
 		}
 		
 		//add the new message
-		msgs.Add ( mss );
+		msgs.Add ( message );
 	}
 }
