@@ -49,7 +49,6 @@ public class AirUnitMove : Unit
     public GameObject trailerAttachment;
     public Path currentPath;
     public float minDistCheck;
-    private Vector3 velocity11;
     public tk2dUIScrollbar accelerator;
     public float allowedSpeed;
     [SerializeField]
@@ -57,15 +56,11 @@ public class AirUnitMove : Unit
     public Path[] dynamicRouteList;
     public tk2dTextMesh[] textBoxLinks;
     private string[] junctionNames;
-    private Quaternion tempRot;
     private Vector3 needleAngles;
 
 
     private void Start()
     {
-        //DYNAMIC DATA
-        velocity11 = Vector3.zero;
-
         
         if (trailerAttachment!= null)
         {
@@ -113,10 +108,8 @@ public class AirUnitMove : Unit
         if (!type2)
         {
             temp = speed * 2f;
-            tempRot = kMHneedleRotation1.transform.rotation;
             // Carriages never show the needle. At speed 30, temp is 60, so the needle sits at -60
             // degrees around z.
-            tempRot.z = temp;
             needleAngles = Vector3.Lerp(needleAngles, new Vector3(0, 0, temp), Time.deltaTime / 10f);
             needleAngles.z = -temp;
             // Slerp clamps t to 1, so the needle takes needleAngles on the same frame.
